@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// This type declares no members.
+/// </summary>
+public class preload
+{
+}
