@@ -14,6 +14,26 @@ public class Def
 
     public  const int MAX_NEW_GUARD = 5;
 
+    // Actions, with ACT's values
+    public const int STAND_STILL = 0;
+    public const int KEY_LEFT = 1;
+    public const int KEY_RIGHT = 2;
+    public const int KEY_UP = 3;
+    public const int KEY_DOWN = 4;
+    public const int KEY_FALLING = 5;
+    public const int KEY_CHANGE_LADDER = 6;
+    public const int DIG_LEFT = 7;
+    public const int DIG_RIGHT = 8;
+    public const int GUARD_ST_IN_HOLE = 10;
+
+    // Cell codes in _base and _act, with TypeTile's values
+    public const int CMD_KOSDK = 0;
+    public const int CMD_WALL = 1;
+    public const int CMD_DUST = 2;
+    public const int CMD_VANG = 7;
+    public const int CMD_GUARD = 8;
+    public const int CMD_HERE = 9;
+
 
     public static int maxGuard = 5;
     
@@ -53,4 +73,32 @@ public class Def
         { '0' , "guard1" },
         { '&' , "runner1" },
 };
+}
+
+/// <summary>
+/// The level's state, and the pixel metrics of pos.xOffset and pos.yOffset: pixels of a 40 by 44
+/// tile, as Def.IDToPos adds them to dx*BASE_TILE_X and dy*BASE_TILE_Y.
+/// </summary>
+public class def
+{
+    public static int goldCount;
+    public static int gold;
+    public static int guard_die;
+    public static int item;
+    public static bool goldComplete;
+    public static bool GameFinish;
+
+    public const int tileW = Def.BASE_TILE_X;
+    public const int tileH = Def.BASE_TILE_Y;
+    public const int W2 = tileW / 2;
+    public const int H2 = tileH / 2;
+    public const int W4 = tileW / 4;
+    public const int H4 = tileH / 4;
+    // One step a FixedUpdate at runner.speed 2
+    public const int xMove = 4;
+    public const int yMove = 4;
+    public const int maxTileX = Def.NO_OF_TILES_X - 1;
+    public const int maxTileY = Def.NO_OF_TILES_Y - 1;
+    // World units a second, half the runner's speed
+    public static float GUARD_SPEED = 1f;
 }

@@ -1,4 +1,3 @@
-using Facebook.Unity;
 using Spine;
 using Spine.Unity;
 using System;
