@@ -360,12 +360,18 @@ namespace UnityEngine
             loading = true;
         }
 
-        // The scene is built: what is active wakes, parents before children.
+        // The scene is built: what is active wakes, parents before children, and starts.
         public static void Begin()
         {
             loading = false;
             foreach (var root in objects.Where(o => o.transform.parent == null).ToList())
                 if (root.activeInHierarchy) ActiveChanged(root);
+            Start();
+        }
+
+        static void Start()
+        {
+            foreach (var script in Live()) if (!script.started) { script.started = true; Call(script, "Start"); }
         }
 
         // One frame of 0.02 s game time: FixedUpdate, Update, coroutines, tweens, then the destroys.
@@ -375,7 +381,7 @@ namespace UnityEngine
             float delta = FrameTime * Time.timeScale;
             Time.deltaTime = delta;
             time += delta;
-            foreach (var script in Live()) if (!script.started) { script.started = true; Call(script, "Start"); }
+            Start();
             while (fixedTime + FrameTime <= time + 1e-6)
             {
                 fixedTime += FrameTime;
