@@ -34,11 +34,12 @@ public static GamePlayManager Instance;
         {
             ManagerAds.Instance.ShowFull();
             // The pause panel and the button come back 0.2 seconds after the full-screen ad is
-            // requested, so the button stays hidden until then.
+            // requested, so the button stays hidden until then and then takes clicks again.
             GameManager.Instance.RunCoroutine(() =>
             {
                 pause.gameObject.SetActive(true);
                 btn.gameObject.SetActive(true);
+                btn.interactable = true;
             }, 0.2f);
         });
     }
