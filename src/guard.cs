@@ -267,9 +267,10 @@ public class guard
             }
             g.SetHole();
         }
-        else if (grid[x, y]._base == Def.CMD_VANG && g.hasGold == 0)
+        else if (grid[x, y]._base == Def.CMD_VANG && g.hasGold == 0 && newAction != ACT.ACT_CLIMB_OUT)
         {
-            // The gold stays counted in def.goldCount: the runner still has to collect it.
+            // Walking onto gold, not climbing out past the gold it dropped. The gold stays counted
+            // in def.goldCount: the runner still has to collect it.
             grid[x, y]._base = Def.CMD_KOSDK;
             grid[x, y].SetSprite(null);
             g.hasGold = 1;

@@ -153,7 +153,6 @@ public class loadmap : MonoBehaviour
             case '0':
                 tile._base = 0;
                 tile._act = 8;
-                Destroy(tile.gameObject);
                 mapGuardCount -= 1;
                 if (mapGuardCount >= Def.maxGuard)
                     tile._act = 0;

@@ -34,7 +34,7 @@ namespace DG.Tweening
                 tween.target.position = Vector3.Lerp(tween.from, tween.to, t);
                 if (t < 1) continue;
                 tweens.Remove(tween);
-                tween.onComplete?.Invoke();
+                if (tween.onComplete != null) Engine.Guard(() => tween.onComplete());
             }
         }
     }

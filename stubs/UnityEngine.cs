@@ -421,7 +421,7 @@ namespace UnityEngine
         }
 
         // A script's exception is printed and the frame goes on, as Unity logs it.
-        static void Guard(Action action)
+        internal static void Guard(Action action)
         {
             try { action(); }
             catch (Exception e) { Console.Error.WriteLine(e is TargetInvocationException t ? t.InnerException : e); }
