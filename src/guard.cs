@@ -81,6 +81,25 @@ public class guard
         return grid[x, y + 1]._base == 3 || grid[x, y + 1]._act == Def.CMD_KOSDK || grid[x, y]._base == 3 || grid[x, y]._base == 4;
     }
 
+    /// <summary>
+    /// Moves the offset by step pixels (negative: left or up). A blocked way stops at the centre;
+    /// past half a tile the guard crosses into the next cell, its offset rebased there. Returns the
+    /// cells crossed: -1, 0 or 1.
+    /// </summary>
+    static int move(ref int offset, int step, int half, int tile, bool blocked)
+    {
+        offset += step;
+        if (blocked && offset * step > 0)
+        {
+            offset = 0;
+            return 0;
+        }
+        if (Math.Abs(offset) <= half)
+            return 0;
+        offset -= Math.Sign(step) * tile;
+        return Math.Sign(step);
+    }
+
     public int bestMove(int id)
     {
         enemy g = loadmap.Instance.lsGuard[id];
@@ -154,92 +173,35 @@ public class guard
             newAction = action;
         }
 
-        int currLeftRight = 0, currUpDown = 0;
-        switch (action)
-        {
-            case Def.KEY_UP:
-            case Def.KEY_DOWN:
-            case Def.KEY_FALLING:
-                if (xOffset > 0)
-                    currLeftRight = Def.KEY_LEFT;
-                else if (xOffset < 0)
-                    currLeftRight = Def.KEY_RIGHT;
-                break;
-            case Def.KEY_LEFT:
-            case Def.KEY_RIGHT:
-                if (yOffset > 0)
-                    currUpDown = Def.KEY_UP;
-                else if (yOffset < 0)
-                    currUpDown = Def.KEY_DOWN;
-                break;
-        }
+        // Moving along one axis brings the other axis's offset a step back toward the centre.
+        if (action == Def.KEY_LEFT || action == Def.KEY_RIGHT)
+            yOffset = yOffset > 0 ? Math.Max(0, yOffset - def.yMove) : Math.Min(0, yOffset + def.yMove);
+        else if (action != Def.STAND_STILL)
+            xOffset = xOffset > 0 ? Math.Max(0, xOffset - def.xMove) : Math.Min(0, xOffset + def.xMove);
 
-        // Blocked moves stop at the centre; past half a tile the guard crosses into the next cell.
         int nextX = x, nextY = y;
-        bool stay;
         switch (action)
         {
             case Def.KEY_UP:
-                yOffset -= def.yMove;
-                stay = y <= 0 || blocked(grid[x, y - 1]._act);
-                if (stay && yOffset < 0)
-                    yOffset = 0;
-                else if (yOffset < -def.H2)
-                {
-                    nextY--;
-                    yOffset += def.tileH;
-                }
+                nextY += move(ref yOffset, -def.yMove, def.H2, def.tileH, y <= 0 || blocked(grid[x, y - 1]._act));
                 animation = "runUpDn";
                 break;
             case Def.KEY_DOWN:
             case Def.KEY_FALLING:
-                yOffset += def.yMove;
-                stay = y >= def.maxTileY || blocked(grid[x, y + 1]._act);
-                if (stay && yOffset > 0)
-                    yOffset = 0;
-                else if (yOffset > def.H2)
-                {
-                    nextY++;
-                    yOffset -= def.tileH;
-                }
+                nextY += move(ref yOffset, def.yMove, def.H2, def.tileH, y >= def.maxTileY || blocked(grid[x, y + 1]._act));
                 if (action == Def.KEY_DOWN)
                     animation = "runUpDn";
                 else animation = g.lastLeftRight == Def.KEY_LEFT ? "fallLeft" : "fallRight";
                 break;
             case Def.KEY_LEFT:
-                xOffset -= def.xMove;
-                stay = x <= 0 || blocked(grid[x - 1, y]._act);
-                if (stay && xOffset < 0)
-                    xOffset = 0;
-                else if (xOffset < -def.W2)
-                {
-                    nextX--;
-                    xOffset += def.tileW;
-                }
+                nextX += move(ref xOffset, -def.xMove, def.W2, def.tileW, x <= 0 || blocked(grid[x - 1, y]._act));
                 animation = currTile == 4 ? "barLeft" : "runLeft";
                 break;
             case Def.KEY_RIGHT:
-                xOffset += def.xMove;
-                stay = x >= def.maxTileX || blocked(grid[x + 1, y]._act);
-                if (stay && xOffset > 0)
-                    xOffset = 0;
-                else if (xOffset > def.W2)
-                {
-                    nextX++;
-                    xOffset -= def.tileW;
-                }
+                nextX += move(ref xOffset, def.xMove, def.W2, def.tileW, x >= def.maxTileX || blocked(grid[x + 1, y]._act));
                 animation = currTile == 4 ? "barRight" : "runRight";
                 break;
         }
-        if (currUpDown == Def.KEY_UP)
-            yOffset = Math.Max(0, yOffset - def.yMove);
-        if (currUpDown == Def.KEY_DOWN)
-            yOffset = Math.Min(0, yOffset + def.yMove);
-        if (currLeftRight == Def.KEY_LEFT)
-            xOffset = Math.Max(0, xOffset - def.xMove);
-        if (currLeftRight == Def.KEY_RIGHT)
-            xOffset = Math.Min(0, xOffset + def.xMove);
-
         bool kill = false;
         if (nextX != x || nextY != y)
         {
