@@ -89,6 +89,7 @@ public class LevelManager : MonoBehaviour
         {
             level_current = maxLevel;
             GameManager.Instance.ChangeScene(GameManager.Scene.Level);
+            LevelWithStage();
             return true;
         }
         else

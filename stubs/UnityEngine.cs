@@ -154,7 +154,6 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object other) => other is Vector3 v && this == v;
         public override int GetHashCode() => (x, y, z).GetHashCode();
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
@@ -234,7 +233,6 @@ namespace UnityEngine
 
     public class Compass
     {
-        public float trueHeading;
     }
 
     public static class Input
@@ -254,7 +252,6 @@ namespace UnityEngine
         public static float deltaTime;
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1;
-        public static float time => (float)Engine.time;
     }
 
     public class Camera : Behaviour
@@ -281,8 +278,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public string state;
-        public void Play(string stateName) => state = stateName;
+        public void Play(string stateName) { }
         // Placeholder clips last one second.
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { length = 1 };
     }
@@ -341,8 +337,8 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> callbacks = new Dictionary<(Type, string), MethodInfo>();
         static bool loading;
         static double fixedTime;
-        internal static double time;
-        public static int frame { get; private set; }
+        static double time;
+        static int frame;
 
         // An empty world, as loading a scene starts from; nothing wakes until Begin.
         public static void Reset()

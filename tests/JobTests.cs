@@ -177,7 +177,7 @@ public class JobTests
         Assert.DoesNotContain("|", screen);
         Assert.DoesNotContain("-- Intro --", p.Do("click Next\nwait 3\nshow"));
         Assert.Equal('&', p.Rows[1][1]);
-        Assert.Contains("[Classic]", p.Do(Win + "\nwait 7\nshow"));
+        Assert.Contains("== Level ==\n[1:unlocked] [2:unlocked]", p.Do(Win + "\nwait 7\nshow"));
         Assert.Contains("Score: 00000100\nHiScore: 00000100", p.Do("click Revenge\nclick 1\nshow"));
     }
 
