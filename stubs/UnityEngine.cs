@@ -398,6 +398,7 @@ namespace UnityEngine
             Flush();
         }
 
+        // The scripts that run: enabled, active, and not waiting for the frame's end to be destroyed.
         static List<MonoBehaviour> Live() =>
             objects.Where(o => o.activeInHierarchy && !Dying(o)).SelectMany(o => o.components.OfType<MonoBehaviour>())
                 .Where(s => s.enabled && s.live).ToList();
