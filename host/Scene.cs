@@ -142,6 +142,7 @@ public class Scene
         s.map.prefab = tile;
         s.map.prefabGuard = guard;
         s.map.prefabBrick = brick;
+        s.map.lsGuard = new System.Collections.Generic.List<enemy>();
         s.map.arrSprite = new[] { new Sprite("solid"), new Sprite("ladder"), new Sprite("rope"), new Sprite("brick"), new Sprite("gold") };
         s.runner = s.map.runner = Add<runner>("Runner", s.gamePlay.transform);
         s.runner.skeAni = s.runner.gameObject.AddComponent<SkeletonAnimation>();

@@ -185,7 +185,10 @@ public class JobTests
     public void PauseFreezesTimeAndWorksAgainAfterResume()
     {
         using var p = new Play(null, Play.Level("", "", "&"));
-        p.Do(Start + "\nclick Pause");
+        // Back while the first intro shows, before any map has loaded
+        Assert.Contains("[Classic]", p.Do("click Play\nclick Revenge\nclick 1\nclick Pause\nwait 0.2\nclick Back\nshow"));
+        Assert.Equal(1, Time.timeScale);
+        p.Do("click Revenge\nclick 1\nwait 3\nclick Pause");
         Assert.DoesNotContain("Pause", p.Screen);
         Assert.Contains("-- PausePanel --\n[Sound:sound_on] [Back] [Resume]", p.Do("wait 0.2\nshow"));
         Assert.Equal(0, Time.timeScale);
