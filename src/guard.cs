@@ -23,9 +23,13 @@ public class guard
         }, 2f);
     }
 
-    static bool blocked(int act)
+    // A cell of the grid that a guard may enter
+    static bool open(int x, int y)
     {
-        return act == Def.CMD_WALL || act == Def.CMD_DUST || act == 5 || act == Def.CMD_GUARD;
+        if (x < 0 || x > def.maxTileX || y < 0 || y > def.maxTileY)
+            return false;
+        int act = loadmap.Instance.Grid[x, y]._act;
+        return act != Def.CMD_WALL && act != Def.CMD_DUST && act != 5 && act != Def.CMD_GUARD;
     }
 
     /// <summary>
@@ -51,14 +55,13 @@ public class guard
     /// </summary>
     static int scan(int x, int y, Func<int, int, bool> fits)
     {
-        Tile[,] grid = loadmap.Instance.Grid;
         bool left = true, right = true;
         for (int d = 1; d <= def.maxTileX && (left || right); d++)
         {
-            left = left && x - d >= 0 && !blocked(grid[x - d, y]._act);
+            left = left && open(x - d, y);
             if (left && fits(x - d, y))
                 return Def.KEY_LEFT;
-            right = right && x + d <= def.maxTileX && !blocked(grid[x + d, y]._act);
+            right = right && open(x + d, y);
             if (right && fits(x + d, y))
                 return Def.KEY_RIGHT;
         }
@@ -68,15 +71,14 @@ public class guard
     // A ladder that goes up
     static bool upAt(int x, int y)
     {
-        Tile[,] grid = loadmap.Instance.Grid;
-        return grid[x, y]._base == 3 && y > 0 && !blocked(grid[x, y - 1]._act);
+        return loadmap.Instance.Grid[x, y]._base == 3 && open(x, y - 1);
     }
 
     // A ladder, a rope or an open cell that lets the guard down
     static bool downAt(int x, int y)
     {
         Tile[,] grid = loadmap.Instance.Grid;
-        if (y >= def.maxTileY || blocked(grid[x, y + 1]._act))
+        if (!open(x, y + 1))
             return false;
         return grid[x, y + 1]._base == 3 || grid[x, y + 1]._act == Def.CMD_KOSDK || grid[x, y]._base == 3 || grid[x, y]._base == 4;
     }
@@ -129,7 +131,7 @@ public class guard
         if (move != Def.STAND_STILL)
             return move;
         int next = side == Def.KEY_LEFT ? x - 1 : x + 1;
-        if (side == Def.STAND_STILL || next < 0 || next > def.maxTileX || blocked(grid[next, y]._act))
+        if (side == Def.STAND_STILL || !open(next, y))
             return Def.STAND_STILL;
         return side;
     }
@@ -159,8 +161,7 @@ public class guard
             else
             {
                 action = runnerDx(g) < 0 ? Def.KEY_LEFT : Def.KEY_RIGHT;
-                int sx = action == Def.KEY_LEFT ? x - 1 : x + 1;
-                if (sx < 0 || sx > def.maxTileX || blocked(grid[sx, y]._act))
+                if (!open(action == Def.KEY_LEFT ? x - 1 : x + 1, y))
                     action = Def.KEY_LEFT + Def.KEY_RIGHT - action;
             }
             newAction = ACT.ACT_CLIMB_OUT;
@@ -183,22 +184,22 @@ public class guard
         switch (action)
         {
             case Def.KEY_UP:
-                nextY += move(ref yOffset, -def.yMove, def.H2, def.tileH, y <= 0 || blocked(grid[x, y - 1]._act));
+                nextY += move(ref yOffset, -def.yMove, def.H2, def.tileH, !open(x, y - 1));
                 animation = "runUpDn";
                 break;
             case Def.KEY_DOWN:
             case Def.KEY_FALLING:
-                nextY += move(ref yOffset, def.yMove, def.H2, def.tileH, y >= def.maxTileY || blocked(grid[x, y + 1]._act));
+                nextY += move(ref yOffset, def.yMove, def.H2, def.tileH, !open(x, y + 1));
                 if (action == Def.KEY_DOWN)
                     animation = "runUpDn";
                 else animation = g.lastLeftRight == Def.KEY_LEFT ? "fallLeft" : "fallRight";
                 break;
             case Def.KEY_LEFT:
-                nextX += move(ref xOffset, -def.xMove, def.W2, def.tileW, x <= 0 || blocked(grid[x - 1, y]._act));
+                nextX += move(ref xOffset, -def.xMove, def.W2, def.tileW, !open(x - 1, y));
                 animation = currTile == 4 ? "barLeft" : "runLeft";
                 break;
             case Def.KEY_RIGHT:
-                nextX += move(ref xOffset, def.xMove, def.W2, def.tileW, x >= def.maxTileX || blocked(grid[x + 1, y]._act));
+                nextX += move(ref xOffset, def.xMove, def.W2, def.tileW, !open(x + 1, y));
                 animation = currTile == 4 ? "barRight" : "runRight";
                 break;
         }
@@ -250,7 +251,7 @@ public class guard
         // As runner.checkCollision measures it
         if (newAction != Def.GUARD_ST_IN_HOLE)
         {
-            int xCl = Mathf.Abs(runner.pos.x * def.tileW + runner.pos.xOffset - (x * def.tileW + xOffset));
+            int xCl = Mathf.Abs(runnerDx(g));
             int yCl = Mathf.Abs(runner.pos.y * def.tileH + runner.pos.yOffset - (y * def.tileH + yOffset));
             if (kill || (xCl <= def.W4 * 3 && yCl <= def.H4 * 3))
                 runner.setDie();
