@@ -147,7 +147,7 @@ public class LevelManager : MonoBehaviour
             p.name = "Page " + i;
             p.transform.localPosition = pos;
             p.gameObject.SetActive(true);
-            int cc = (i == count_page - 1)? total_level % button_in_page : button_in_page;
+            int cc = (i == count_page - 1)? total_level - i * button_in_page : button_in_page;
             p.Init(i * button_in_page, cc);
         }
     }
@@ -204,7 +204,7 @@ public class LevelManager : MonoBehaviour
         PageWithStage();
         if (PlayerPrefs.GetInt("showvideo"+typeMap) > 5)
         {
-            if (level_current < maxLevel)
+            if (level_current + 1 < maxLevel)
             {
                 // The video marker sits on the button after the highest unlocked level.
                 goShowVideo.transform.position = lsButton[level_current + 1].transform.position;
