@@ -35,6 +35,8 @@ public class brick : MonoBehaviour {
      IEnumerator Repair() {
         yield return new WaitForSeconds(6);
         _animator.Play(STATE_REPAIR);
+        // The state that Play asks for starts on the next frame.
+        yield return null;
         AnimatorStateInfo info = _animator.GetCurrentAnimatorStateInfo(0);
 
         CheckComplete();
