@@ -476,7 +476,7 @@ public class runner : people {
       if (xOffset > 0)
         xOffset = 0;
     }
-    // Standing still leaves pos, shape and lastLeftRight untouched.
+    // Standing still leaves pos, shape, lastLeftRight and the animation untouched.
     if (action == Def.STAND_STILL) {
       if (loadmap.Instance.runner.action == Def.KEY_FALLING || loadmap.Instance.runner.action != Def.STAND_STILL) 
         loadmap.Instance.runner.action = Def.STAND_STILL;
@@ -507,7 +507,8 @@ public class runner : people {
     // Set even for STAND_STILL; FixedUpdate then arrives at once and reruns the win and fall
     // checks.
     this.isMove = true;
-    SetAnimation(animation);
+    if (action != Def.STAND_STILL)
+      SetAnimation(animation);
   }
 
   void SetAnimation(string nameAni) {
@@ -570,7 +571,6 @@ public class runner : people {
     // Resetting the base means a cell is counted once, however long the runner stays on it.
     loadmap.Instance.Grid[x, y]._base = Def.CMD_KOSDK;
     loadmap.Instance.Grid[x, y].SetSprite(null);
-    SoundManager.Instance.PlaySoundRunner(2);    
   }
 
   void addGold(int x, int y) {
