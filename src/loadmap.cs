@@ -26,7 +26,7 @@ public class loadmap : MonoBehaviour
         lsBornEnemies = new List<Vector2Int>();
         // The grid is 28 columns by 16 rows. The level text is read row by row with x varying
         // fastest, so it needs at least 448 characters or the read below throws.
-        Grid = new Tile[28, 16];
+        Grid = new Tile[Def.NO_OF_TILES_X, Def.NO_OF_TILES_Y];
         String data = LevelManager.Instance.dataMap;
         // A space and '_' both match no tile case, so either one loads as an empty cell.
         char[] maps = data.Replace(' ', '_').ToCharArray();
@@ -41,9 +41,9 @@ public class loadmap : MonoBehaviour
                 mapGuardCount += 1;
         }
         int id = 0;
-        for (int y = 0; y < 16; y++)
+        for (int y = 0; y < Def.NO_OF_TILES_Y; y++)
         {
-            for (int x = 0; x < 28; x++)
+            for (int x = 0; x < Def.NO_OF_TILES_X; x++)
             {
                 char tileId = maps[id++];
                 CreateTile(x, y, tileId);
@@ -88,7 +88,7 @@ public class loadmap : MonoBehaviour
     {
         // Columns are 0.4 apart and rows are 0.44 apart going downward, so cell (3,2) sits at
         // (1.2, -0.88).
-        Vector3 pos = new Vector3(_dx * 40 / 100f, -_dy * 44 / 100f);
+        Vector3 pos = new Vector3(_dx * Def.BASE_TILE_X / 100f, -_dy * Def.BASE_TILE_Y / 100f);
         // create a tile
         Tile tile = Instantiate(prefab, pos, Quaternion.identity, transform);
         Grid[_dx, _dy] = tile;

@@ -582,8 +582,8 @@ public class runner : people {
     def.goldComplete = true;
     // Scans a fixed 28 by 16 grid and turns every base-6 cell into a visible ladder (3) in both
     // _base and _act.
-    for (int j = 0; j < 16; j++) {
-      for (int i = 0; i < 28; i++) {
+    for (int j = 0; j < Def.NO_OF_TILES_Y; j++) {
+      for (int i = 0; i < Def.NO_OF_TILES_X; i++) {
         if (loadmap.Instance.Grid[i, j]._base == 6) {
           loadmap.Instance.Grid[i, j]._base = 3;
           loadmap.Instance.Grid[i, j]._act = 3;
