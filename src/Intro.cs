@@ -85,12 +85,12 @@ public class Intro : MonoBehaviour
             string name = "hi_" + LevelManager.level_current;
             // score_ holds the last result for this level; it is copied into hi_ only when higher,
             // so hi_ keeps the best.
-            int hi_core = PlayerPrefs.GetInt("score_" + LevelManager.level_current);
-            if (PlayerPrefs.GetInt(name) < hi_core)
-                PlayerPrefs.SetInt(name, hi_core);
+            int score = PlayerPrefs.GetInt("score_" + LevelManager.level_current);
+            if (PlayerPrefs.GetInt(name) < score)
+                PlayerPrefs.SetInt(name, score);
 
             // Eight zero-padded digits, e.g. 2100 shows as "00002100".
-            txtScore.text = hi_core.ToString("00000000");
+            txtScore.text = score.ToString("00000000");
             txtHiScore.text = PlayerPrefs.GetInt(name).ToString("00000000");
             // When not after a win, the map loads after 1 second and the panel hides after 3;
             // after a win, Next does this instead.

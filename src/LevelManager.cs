@@ -147,8 +147,8 @@ public class LevelManager : MonoBehaviour
             p.name = "Page " + i;
             p.transform.localPosition = pos;
             p.gameObject.SetActive(true);
-            int cc = (i == count_page - 1)? total_level - i * button_in_page : button_in_page;
-            p.Init(i * button_in_page, cc);
+            int count = (i == count_page - 1)? total_level - i * button_in_page : button_in_page;
+            p.Init(i * button_in_page, count);
         }
     }
     public ShowVideo showVideo;

@@ -53,10 +53,10 @@ public class loadmap : MonoBehaviour
         Vector3 pos = Camera.main.transform.position;
         // Tile 0,0 sits at the world origin, so half the span is the centre: x is 27*0.4/2 = 5.4
         // and y is -15*0.44/2 = -3.3.
-        float res = Grid[27, 0].transform.position.x - Grid[0, 0].transform.position.x;
-        float temp2 = (Grid[0, 15].transform.position.y - Grid[0, 0].transform.position.y);
-        pos.x = res / 2;
-        pos.y = temp2 / 2;
+        float width = Grid[27, 0].transform.position.x - Grid[0, 0].transform.position.x;
+        float height = (Grid[0, 15].transform.position.y - Grid[0, 0].transform.position.y);
+        pos.x = width / 2;
+        pos.y = height / 2;
         Camera.main.transform.position = pos;
         // This runs after every tile exists, so def.gold holds the total number of '$' cells.
         def.gold = def.goldCount;
