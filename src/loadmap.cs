@@ -53,8 +53,8 @@ public class loadmap : MonoBehaviour
         Vector3 pos = Camera.main.transform.position;
         // Tile 0,0 sits at the world origin, so half the span is the centre: x is 27*0.4/2 = 5.4
         // and y is -15*0.44/2 = -3.3.
-        float width = Grid[27, 0].transform.position.x - Grid[0, 0].transform.position.x;
-        float height = (Grid[0, 15].transform.position.y - Grid[0, 0].transform.position.y);
+        float width = Grid[def.maxTileX, 0].transform.position.x - Grid[0, 0].transform.position.x;
+        float height = (Grid[0, def.maxTileY].transform.position.y - Grid[0, 0].transform.position.y);
         pos.x = width / 2;
         pos.y = height / 2;
         Camera.main.transform.position = pos;
@@ -162,7 +162,7 @@ public class loadmap : MonoBehaviour
                     eneme.transform.position = pos;
                     eneme.isInit = eneme.isMove = false; // de no xuat hien khi o vt (0,0) trang thai normnal
                     eneme.GetComponent<Tile>().spriteRender.enabled = false;
-                    eneme.pos = new global::pos() { x = _dx, y = _dy, xOffset = 0, yOffset = 0 };
+                    eneme.pos = new pos() { x = _dx, y = _dy, xOffset = 0, yOffset = 0 };
                     eneme.action = 0;
                     eneme.lastLeftRight = 1;
                     eneme.hasGold = 0;
@@ -183,7 +183,7 @@ public class loadmap : MonoBehaviour
                 runner.action = -1;
                 runner.shape = "runRight";
                 runner.lastLeftRight = 2;
-                runner.pos = new global::pos() { x = _dx, y = _dy, xOffset = 0, yOffset = 0 };
+                runner.pos = new pos() { x = _dx, y = _dy, xOffset = 0, yOffset = 0 };
                 runner.Init();
                 break;
 
