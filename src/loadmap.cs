@@ -88,7 +88,7 @@ public class loadmap : MonoBehaviour
     {
         // Columns are 0.4 apart and rows are 0.44 apart going downward, so cell (3,2) sits at
         // (1.2, -0.88).
-        Vector3 pos = new Vector3(_dx * Def.BASE_TILE_X / 100f, -_dy * Def.BASE_TILE_Y / 100f);
+        Vector3 pos = Def.IDToPos(_dx, _dy);
         // create a tile
         Tile tile = Instantiate(prefab, pos, Quaternion.identity, transform);
         Grid[_dx, _dy] = tile;
